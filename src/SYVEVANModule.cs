@@ -27,7 +27,7 @@ namespace GarbeTec {
         private void OnLoadLevel(Level level, Player.IntroTypes intro, bool isFromLoader) {
             // A second tracker would count each push twice.
             if (level.Tracker.GetEntity<SYVEVANPushBlockTracker>() == null)
-                level.Add(new SYVEVANPushBlockTracker());
+                level.Add(new SYVEVANPushBlockTracker { Tag = Tags.Persistent });
         }
 
         private void OnTransitionTo(Level level, LevelData next, Vector2 direction) {

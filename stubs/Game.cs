@@ -21,6 +21,7 @@ namespace Monocle {
     public class Entity {
         public Vector2 Position;
         public Scene Scene;
+        public int Tag;
         private readonly List<Component> components = new();
 
         public float Y { get => Position.Y; set => Position.Y = value; }
@@ -34,7 +35,6 @@ namespace Monocle {
         }
 
         public virtual void Update() {
-            // A copy: a component may be added meanwhile.
             foreach (Component component in components.ToArray())
                 component.Update();
         }
@@ -86,6 +86,10 @@ namespace Monocle {
 }
 
 namespace Celeste {
+    public static class Tags {
+        public const int Persistent = 1;
+    }
+
     public class Level : Scene {
         public Session Session = new();
         public Rectangle Bounds;
@@ -160,7 +164,6 @@ namespace Celeste.Mod {
 
     public static class Everest {
         public static class Events {
-            // Fields, so the host's part can raise them.
             public static class Level {
                 public static Func<Celeste.Level, LevelData, Vector2, EntityData, bool> OnLoadEntity;
                 public static Action<Celeste.Level, Player.IntroTypes, bool> OnLoadLevel;

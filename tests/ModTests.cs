@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework;
 using Xunit;
 using static GarbeTec.SYVEVANPushBlockTracker;
 
-// Load(), then the loader's events on a stand-in Level, then frames.
 public class ModTests : IDisposable {
     private readonly SYVEVANModule module = new SYVEVANModule();
     private readonly Level level = new Level { Bounds = new Rectangle(0, 40, 320, 180) };
@@ -65,6 +64,8 @@ public class ModTests : IDisposable {
     public void ASecondLoadAddsNoSecondTrackerAndADropAddsNothing() {
         LoadRoom();
         LoadRoom();
+        // The game drops the old room's untagged entities.
+        level.Entities.RemoveAll(e => e.Tag == 0);
         Assert.Single(level.Entities.OfType<SYVEVANPushBlockTracker>());
         Push(4);
         Push(1);
