@@ -8,7 +8,7 @@ namespace GarbeTec {
         public const string EntityName = "GarbeTec/SYVEVANGoldenBerry";
         private bool flyingAway;
 
-        // entityData must already claim to be a Golden; CloneAsGolden guarantees that.
+        // data must already claim to be a Golden; CloneAsGolden guarantees that.
         public SYVEVANGoldenBerry(EntityData data, Vector2 offset, EntityID gid)
             : base(CloneAsGolden(data), offset, gid) {
         }
